@@ -10,7 +10,7 @@ using OscCore;
 public class PauseMenu : MonoBehaviour
 {
     [SerializeField] private GameObject pauseMenu;
-    private GameObject optionsMenu;
+    [SerializeField] private GameObject optionsMenu;
     private OscClient Client = new OscClient("127.0.0.1", 7000);
     public static bool isPause;
     public static bool isOption;
@@ -62,7 +62,6 @@ public class PauseMenu : MonoBehaviour
     {
         if (isOption)
         {
-            // optionsMenu is never assigned in this class.
             optionsMenu.SetActive(false);
             isOption = false;
         }
