@@ -1,7 +1,6 @@
 // Stand-in for the OscCore library's client: each Send is one OSC 1.0 message (the address and the
 // type tag, each padded with zeros to 4 bytes, then the big-endian value) in one UDP datagram, sent
 // without connecting, so a sound engine that is not listening never makes the game throw.
-using System;
 using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.Net;
