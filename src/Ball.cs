@@ -107,7 +107,7 @@ public class Ball : MonoBehaviour
         // Horizontal position scaled to 0..1 across the field.
         amp = Normalize(transform.position.x, amp_max, amp_min);
         
-        attenuation = amp_min * (1f/(1+1*(amp-1))); //da 1 a 0, r = 1
+        attenuation = 1f - amp; //da 1 a 0
         
         Client.Send("/ball/depth", attenuation);
         Client.Send("/ball/pan", pan); //ball angle

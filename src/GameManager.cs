@@ -227,8 +227,8 @@ public class GameManager : MonoBehaviour
     public static void addRecord(string gameMode, int score1, int score2, int bounces, string audio, string senso, List<float> positions, string filepath)
     {
         string now_s;
-        // The timestamp is UTC plus a fixed two hours, written in Italian culture format.
-        System.DateTime now = System.DateTime.UtcNow.AddHours(2.0);
+        // The timestamp is local time, written in Italian culture format.
+        System.DateTime now = System.DateTime.Now;
         now_s = now.ToString(new CultureInfo("it-IT"));
         string comma_positions = string.Join(";", positions.ToArray());
         using (StreamWriter file = new StreamWriter(filepath, true))

@@ -199,6 +199,10 @@ public class Paddle : MonoBehaviour
                                         }
                                     }
                                 }
+                                else if (randPos[0] == 0 ? transform.position.y <= randPos[1] : transform.position.y >= randPos[2])
+                                {
+                                    movement = 0f;
+                                }
                             }
 
 
@@ -326,12 +330,12 @@ public class Paddle : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Any trigger contact counts, not just the walls, so overlapping the ball also sets wall.
-    /// </summary>
     public void OnTriggerStay2D(Collider2D collision)
     {
-        wall = true;
+        if (collision.gameObject.CompareTag("Wall"))
+        {
+            wall = true;
+        }
     }
 
     public void OnTriggerExit2D(Collider2D collision)

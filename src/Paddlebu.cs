@@ -178,6 +178,10 @@ public class Paddlebu : MonoBehaviour
                                     }
                                 }
                             }
+                            else if (randPos[0] == 0 ? transform.position.y <= randPos[1] : transform.position.y >= randPos[2])
+                            {
+                                movement = 0f;
+                            }
 
                         }
                         
@@ -347,8 +351,10 @@ public class Paddlebu : MonoBehaviour
 
     public void OnTriggerStay2D(Collider2D collision)
     {
-        // Any trigger still overlapping sets wall, including the ball.
-        wall = true;
+        if (collision.gameObject.CompareTag("Wall"))
+        {
+            wall = true;
+        }
     }
 
     public void OnTriggerExit2D(Collider2D collision)

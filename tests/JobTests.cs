@@ -72,7 +72,7 @@ public class JobTests : Match
         List<string> heard = Heard();
         Assert.Equal(15.255f, Last(heard, "/ball/pan"), 0.01f);
         Assert.Equal(4.5f, Last(heard, "/ball/radius"));
-        Assert.Equal(0.75f / (11.25f / 27.75f), Last(heard, "/ball/depth"), 0.001f);
+        Assert.Equal(1f - 11.25f / 27.75f, Last(heard, "/ball/depth"), 0.001f);
         Run("click OptionsMenu Versus2");
         Run("0.02");
         heard = Heard();
