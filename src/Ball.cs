@@ -63,7 +63,7 @@ public class Ball : MonoBehaviour
         {
             direction = transform.position - angle_center.position;
             angle = Vector2.Angle(Vector2.down, direction);
-            pan = float.Parse(angle.ToString());
+            pan = angle;
             Client.Send("/ball/radius", 3f + Mathf.Abs(transform.position.y-angle_center.position.y)/2);
         }
         else
