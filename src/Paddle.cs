@@ -52,7 +52,7 @@ public class Paddle : MonoBehaviour
         top_wall = GameObject.Find("TopWall");
         bot_wall = GameObject.Find("BotWall");
         // Lower edge of the top wall: its centre y minus half its collider height.
-        pan_max = top_wall.transform.position.y - GameObject.Find("TopWall").GetComponent<BoxCollider2D>().size.y / 2;
+        pan_max = top_wall.transform.position.y - top_wall.GetComponent<BoxCollider2D>().size.y / 2;
         paddle_size = GetComponent<BoxCollider2D>().size.y;
         
     }
@@ -221,11 +221,11 @@ public class Paddle : MonoBehaviour
         // Against a wall, movement toward it is stopped. A paddle above its bound can't move
         // further up and one below can't move further down, while the opposite way is still
         // allowed.
-        if ((wall && movement == 1f && rb.transform.position.y > (isPlayer? LOW_BOUND_p1 : LOW_BOUND_ai)))
+        if (wall && movement == 1f && rb.transform.position.y > (isPlayer? LOW_BOUND_p1 : LOW_BOUND_ai))
         {
             rb.velocity = Vector2.zero;
         }
-        else if ((wall && movement == -1 && rb.transform.position.y < (isPlayer? LOW_BOUND_p1 : LOW_BOUND_ai)))
+        else if (wall && movement == -1 && rb.transform.position.y < (isPlayer? LOW_BOUND_p1 : LOW_BOUND_ai))
         {
             rb.velocity = Vector2.zero;
         }
@@ -361,8 +361,7 @@ public class Paddle : MonoBehaviour
     {
         // Linear remap of x from [min, max] to [new_min, new_max], with the sign dropped; max must
         // differ from min.
-        float y = Mathf.Abs((x - min) * (new_max - new_min) / (max - min) + new_min);
-        return y;
+        return Mathf.Abs((x - min) * (new_max - new_min) / (max - min) + new_min);
     }
 
     public void GolPosition() {

@@ -68,7 +68,7 @@ public class Paddlebu : MonoBehaviour
        top_wall = GameObject.Find("TopWall");
        bot_wall = GameObject.Find("BotWall");
        // pan_max is the bottom edge of the top wall's collider in world space.
-       pan_max = GameObject.Find("TopWall").GetComponent<BoxCollider2D>().transform.position.y - GameObject.Find("TopWall").GetComponent<BoxCollider2D>().size.y/2;
+       pan_max = top_wall.transform.position.y - top_wall.GetComponent<BoxCollider2D>().size.y/2;
        paddle_size = GetComponent<BoxCollider2D>().size.y;
 
     }
@@ -132,7 +132,7 @@ public class Paddlebu : MonoBehaviour
                     {
                         // While the ball is at rest, Reset runs once per point; reset is raised
                         // again by GameManager.
-                        if (reset == true) { Reset(); reset = false; }
+                        if (reset) { Reset(); reset = false; }
                         movement = 0f;
                     }
                     else if (ballpos.transform.position.x > randDistance)
@@ -241,7 +241,7 @@ public class Paddlebu : MonoBehaviour
             // Every branch reverses vx. xy picks whether speedUp goes to |vx| or to |vy|. In the
             // flat (<0.5) and steep (>3) cases the rare outcome moves the slope toward the middle.
             // This divides by zero if vx is 0.
-            if ((Mathf.Abs(ball.velocity.y/ball.velocity.x)) < 0.5f)
+            if (Mathf.Abs(ball.velocity.y/ball.velocity.x) < 0.5f)
             {
                 if (rng < 2)
                 {
@@ -253,7 +253,7 @@ public class Paddlebu : MonoBehaviour
                 }
                 
             }
-            else if ((Mathf.Abs(ball.velocity.y/ball.velocity.x)) > 3f)
+            else if (Mathf.Abs(ball.velocity.y/ball.velocity.x) > 3f)
             {
                 if (rng < 2)
                 {
@@ -285,7 +285,7 @@ public class Paddlebu : MonoBehaviour
                 Debug.Log(ball.velocity);
                 rng = (int)Random.Range(0.0f, 9.0f);
                 xy = Random.Range(0, 2);
-                if ((Mathf.Abs(ball.velocity.y/ball.velocity.x)) < 0.5f)
+                if (Mathf.Abs(ball.velocity.y/ball.velocity.x) < 0.5f)
                 {
                     if (rng < 2)
                     {
@@ -297,7 +297,7 @@ public class Paddlebu : MonoBehaviour
                     }
 
                 }
-                else if ((Mathf.Abs(ball.velocity.y / ball.velocity.x)) > 3f)
+                else if (Mathf.Abs(ball.velocity.y / ball.velocity.x) > 3f)
                 {
                     if (rng < 2)
                     {
