@@ -180,18 +180,18 @@ public class GameManager : MonoBehaviour
     {
         int i=0;
         countdownText.gameObject.SetActive(true);
-        if (golCheck){countdownText.text = "gol"; yield return new WaitForSeconds(1f);};
+        if (golCheck){countdownText.text = "gol"; yield return new WaitForSeconds(1f);}
         while (i < countdownTime)
         {
             countdownText.text = (countdownTime - i).ToString();
             Client.Send("/ball/cd", 1);
-            yield return new WaitForSeconds(1f);;
+            yield return new WaitForSeconds(1f);
             i++;
         }
         cd_lock = false;
         countdownText.text = "GO";
         Client.Send("/ball/cd", 1);
-        yield return new WaitForSeconds(1f);;
+        yield return new WaitForSeconds(1f);
         countdownText.gameObject.SetActive(false);
         CDLaunchBall();
     }
