@@ -29,6 +29,9 @@ public class Match : IDisposable
         GameManager.cd_lock = true;
         GameManager.dumb = 0;
         GameManager.ball_sound = 0;
+        OptionsMenu.gameMode = null;
+        OptionsMenu.invincible = false;
+        OptionsMenu.solidalField = true;
         OptionsMenu.isOption = false;
         OptionsMenu.changeMode = true;
         PauseMenu.isOption = false;

@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// The rules the jobs rest on: the pan mapping, the slope rules of the return shot, the end of a
+/// The rules the game rests on: the pan mapping, the slope rules of the return shot, the end of a
 /// match in each mode and the bot's adaptation.
 /// </summary>
 public class RuleTests : Match

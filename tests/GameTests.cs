@@ -6,12 +6,12 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// One test for each job in the jobs list, through the scenes the example builds.
+/// One test for each thing the game does, through the scenes the example builds.
 /// </summary>
-public class JobTests : Match
+public class GameTests : Match
 {
     [Fact]
-    public void J1_MenuSetsTheWindowPlaysAndQuits()
+    public void MenuSetsTheWindowPlaysAndQuits()
     {
         Assert.StartsWith("Menu | window 360x640", host.Show());
         Run("click MenuManager ChangeScene pong");
@@ -23,7 +23,7 @@ public class JobTests : Match
     }
 
     [Fact]
-    public void J2_OptionsShowThePanelAndSetTheModeAndSound()
+    public void OptionsShowThePanelAndSetTheModeAndSound()
     {
         Assert.Contains("options on", Run("click OptionsMenu OptionMenu"));
         Assert.Contains("options off", Run("click OptionsMenu OptionMenu"));
@@ -41,7 +41,7 @@ public class JobTests : Match
     }
 
     [Fact]
-    public void J3_CountdownThenLaunch()
+    public void CountdownThenLaunch()
     {
         GameManager.golCheck = true;
         Run("click MenuManager ChangeScene pong");
@@ -63,7 +63,7 @@ public class JobTests : Match
     }
 
     [Fact]
-    public void J4_BallIsHeardFromThePlayersPaddle()
+    public void BallIsHeardFromThePlayersPaddle()
     {
         Play("Versus1");
         Ball(12f, 10f, 0f, 0f);
@@ -81,7 +81,7 @@ public class JobTests : Match
     }
 
     [Fact]
-    public void J5_BallContacts()
+    public void BallContacts()
     {
         Play("Versus1");
         Rigidbody2D ball = Ball(12f, 13.2f, 4f, 4f);
@@ -99,7 +99,7 @@ public class JobTests : Match
     }
 
     [Fact]
-    public void J6_PlayerPaddleMovesAndIsHeard()
+    public void PlayerPaddleMovesAndIsHeard()
     {
         Play("Versus1");
         Ball(12f, 7f, 0f, 0f);
@@ -122,7 +122,7 @@ public class JobTests : Match
     }
 
     [Fact]
-    public void J7_ReturnShotIsCountedAndRecorded()
+    public void ReturnShotIsCountedAndRecorded()
     {
         Play("Versus1");
         Rigidbody2D ball = Ball(1.52f, 7.5f, -5f, 1f);
@@ -139,7 +139,7 @@ public class JobTests : Match
     }
 
     [Fact]
-    public void J8_BotFollowsTheBallOrCopiesIt()
+    public void BotFollowsTheBallOrCopiesIt()
     {
         Play("Versus1");
         Transform bot = Find("PlayerRight").transform;
@@ -160,7 +160,7 @@ public class JobTests : Match
     }
 
     [Fact]
-    public void J9_GoalsAreScoredLoggedAndEndTheMatch()
+    public void GoalsAreScoredLoggedAndEndTheMatch()
     {
         Play("Versus1");
         Goal(true);
@@ -181,7 +181,7 @@ public class JobTests : Match
     }
 
     [Fact]
-    public void J10_BlackoutFadesAndIsLogged()
+    public void BlackoutFadesAndIsLogged()
     {
         Play("Versus1");
         Assert.Contains("black 0.5 |", Run("0.52 Space"));
@@ -196,7 +196,7 @@ public class JobTests : Match
     }
 
     [Fact]
-    public void J11_PauseFreezesAndResumes()
+    public void PauseFreezesAndResumes()
     {
         Play("Versus1");
         Heard();
@@ -214,7 +214,7 @@ public class JobTests : Match
     }
 
     [Fact]
-    public void J12_AddRecordAppendsOneRowPerPoint()
+    public void AddRecordAppendsOneRowPerPoint()
     {
         GameManager.addRecord("AI_2", 3, 4, 5, "roll", "udito", new List<float> { 1.5f, -2f }, "points.csv");
         GameManager.addRecord("wall_1", 0, 1, 0, "bubble", "vista", new List<float>(), "points.csv");
